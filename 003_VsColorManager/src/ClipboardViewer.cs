@@ -26,7 +26,7 @@ namespace VsColorManager
             UseClipboardChain = Environment.OSVersion.Version.Major < 6;
             if (UseClipboardChain)
             {
-                NativeMethods.SetClipboardViewer(hwndSource.Handle);
+                NextClipboardViewer = NativeMethods.SetClipboardViewer(hwndSource.Handle);
             }
             else
             {

@@ -11,6 +11,8 @@ namespace VsColorManager
     /// </summary>
     public partial class ColorTransformDialog : Microsoft.VisualStudio.PlatformUI.DialogWindow
     {
+        private ObservableCollection<TransformingColorEntry> transformingColors;
+
         #region Dependency Properties
 
         public static readonly DependencyProperty TransformProperty =

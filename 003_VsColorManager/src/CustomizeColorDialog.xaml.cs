@@ -320,6 +320,29 @@ namespace VsColorManager
             }
         }
 
+        private void HandleExportTheme(object sender, RoutedEventArgs e)
+        {
+            SaveFileDialog dlg = new SaveFileDialog
+            {
+                DefaultExt = "vstheme",
+                Filter = "Visual Studio Themes|*.vstheme"
+            };
+
+            if (dlg.ShowDialog() == true)
+            {
+                try
+                {
+                    XmlDocument themeDocument = this.ThemeCache.ColorManager.ExportThemes(new[] { SelectedTheme });
+                    themeDocument.Save(dlg.FileName);
+                }
+                catch
+                {
+                    MessageBox.Show("Failed to write the content of the theme.");
+                    return;
+                }
+            }
+        }
+
         private void CanHandleUndo(object sender, CanExecuteRoutedEventArgs e)
         {
             UndoManager undoManager = UndoManager.GetUndoManager(this);

@@ -52,6 +52,40 @@ namespace VsColorManager
         }
     }
 
+    /// <summary>
+    /// Typed base for two-value converters. Derived classes override the protected overload; the
+    /// default throws NotSupportedException, and so does ConvertBack.
+    /// </summary>
+    public class MultiValueConverter<T1, T2, TTarget> : IMultiValueConverter
+    {
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (values == null || values.Length != 2)
+                throw new ArgumentException();
+
+            // Each value must be of its type; null passes only for a reference type.
+            if (!(values[0] is T1) && (values[0] != null || typeof(T1).IsValueType))
+                throw new ArgumentException();
+            if (!(values[1] is T2) && (values[1] != null || typeof(T2).IsValueType))
+                throw new ArgumentException();
+
+            if (!targetType.IsAssignableFrom(typeof(TTarget)))
+                throw new InvalidOperationException();
+
+            return Convert((T1)values[0], (T2)values[1], parameter, culture);
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected virtual TTarget Convert(T1 value1, T2 value2, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+
     public class AreNotEqualConverter : ValueConverter<object, bool>
     {
         private static AreNotEqualConverter converter;
