@@ -71,8 +71,11 @@ namespace AnimeAdornment
             // The image is half the viewport width, capped at 384. A 600-wide viewport gives 300,
             // and a 1000-wide viewport gives 384.
             _image.Width = Math.Min(_view.ViewportWidth / 2, 384);
-            Canvas.SetLeft(_image, _view.ViewportRight - _image.ActualWidth - 30);
-            Canvas.SetTop(_image, _view.ViewportBottom - _image.ActualHeight - 30);
+            // Measuring gives the size at the new width now; ActualWidth and ActualHeight change
+            // only at the next layout pass.
+            _image.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            Canvas.SetLeft(_image, _view.ViewportRight - _image.DesiredSize.Width - 30);
+            Canvas.SetTop(_image, _view.ViewportBottom - _image.DesiredSize.Height - 30);
 
             // ViewportRelative keeps the image fixed in the corner while the text scrolls
             // underneath it.

@@ -213,7 +213,7 @@ namespace VsColorManager
             this.ThemeCache.Apply(SelectedTheme);
             // Records the position in the undo history at apply time; undoing or redoing away from
             // it marks the model dirty again.
-            LastAppliedUndoUnit = UndoManager.GlobalUndoManager.NextUndoUnit;
+            LastAppliedUndoUnit = UndoManager.GetUndoManager(this).NextUndoUnit;
             InvalidateIsModelDirty();
         }
 
@@ -387,6 +387,7 @@ namespace VsColorManager
             undoManager.Clear();
             undoManager.TransactionClosed -= OnUndoTransactionClosed;
             undoManager.TransactionOpened -= OnUndoTransactionOpened;
+            undoManager.UndoHistoryChanged -= OnUndoHistoryChanged;
 
             // Clears the static instance so the New command is disabled once the dialog closes.
             current = null;

@@ -232,11 +232,14 @@ namespace VsColorManager
         public void Reset()
         {
             // Clearing keeps the existing collection, and with it the sort and grouping set on its
-            // view.
+            // view. With nothing loaded yet, the first load sets them up and fills the list.
             if (themes == null)
-                themes = new UndoAwareCollection<ColorTheme>();
-            else
-                themes.Clear();
+            {
+                EnsureThemesLoaded();
+                return;
+            }
+
+            themes.Clear();
 
             currentTheme = null;
             manager = null;
