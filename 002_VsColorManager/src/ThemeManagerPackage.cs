@@ -87,12 +87,12 @@ namespace VsColorManager
             {
                 this.InitializeDynamicThemeList(mcs);
 
-                var mycmdidAbout = new CommandID(
+                var customizeColorsCommandID = new CommandID(
                     GuidList.guidThemeManagerPackageCmdSet,
                     (int)CommandIDList.cmdidThemeCustom);
-                var cmdAbout = new MenuCommand(
-                    new EventHandler(OnClickCustomizeColors), mycmdidAbout);
-                mcs.AddCommand(cmdAbout);
+                var customizeColorsCommand = new MenuCommand(
+                    new EventHandler(OnClickCustomizeColors), customizeColorsCommandID);
+                mcs.AddCommand(customizeColorsCommand);
             }
 
             var shell = GetGlobalService(typeof(SVsShell)) as IVsShell;
@@ -154,10 +154,10 @@ namespace VsColorManager
             var cmd = (OleMenuCommand)sender;
             // Offset of this command within the dynamic block: cmdidDynamicThemeList is 0x2000, so
             // command 0x2003 maps to theme index 3.
-            var x = cmd.CommandID.ID - (int)CommandIDList.cmdidDynamicThemeList;
+            var themeIndex = cmd.CommandID.ID - (int)CommandIDList.cmdidDynamicThemeList;
             // Commands past the current theme count are marked unsupported so the menu shows only
             // as many entries as there are themes; with an empty cache none appear.
-            cmd.Supported = x < ThemeCache.Themes.Count;
+            cmd.Supported = themeIndex < ThemeCache.Themes.Count;
             if (cmd.Supported)
             {
                 // Only reached when the index is below Themes.Count, which is the range check
@@ -177,11 +177,11 @@ namespace VsColorManager
         /// </summary>
         private ColorTheme ThemeFromCommand(int cmdid)
         {
-            int x = cmdid - (int)CommandIDList.cmdidDynamicThemeList;
+            int themeIndex = cmdid - (int)CommandIDList.cmdidDynamicThemeList;
             // The default view carries any sort applied to the collection, so the menu order and
             // the index used on click agree as long as both go through this view.
             var collectionView = (ListCollectionView)CollectionViewSource.GetDefaultView(ThemeCache.Themes);
-            return (ColorTheme)collectionView.GetItemAt(x);
+            return (ColorTheme)collectionView.GetItemAt(themeIndex);
         }
 
         /// <summary>
