@@ -113,7 +113,7 @@ namespace VsColorManager
         {
             // Read from the registry once and cached, falling back to "Name". The setter persists
             // every change.
-            get { return colorSortColumn = colorSortColumn ?? RegistryAccess.GetColorSortColumn(registryRoot) ?? "Name"; }
+            get { return colorSortColumn = colorSortColumn ?? RegistryAccess.GetColorSortColumn(registryRoot) ?? ColorViewer.NameColumnID; }
             set
             {
                 if (colorSortColumn != value)
@@ -287,8 +287,7 @@ namespace VsColorManager
         {
             var assemblyName = Assembly.GetExecutingAssembly().GetName().Name;
             // Builds a relative pack URI of the form "/AssemblyName;component/Resources/...".
-            var s = "/" + assemblyName + ";component/" + resourceName;
-            Uri uri = new Uri(s, UriKind.Relative);
+            Uri uri = new Uri("/" + assemblyName + ";component/" + resourceName, UriKind.Relative);
             return Application.GetResourceStream(uri).Stream;
         }
 
