@@ -23,12 +23,12 @@ namespace VsColorManager
         /// Maps each definition to the theme's entry for it, then sorts the entries by definition
         /// name so the output is stable whatever the input order.
         /// </summary>
-        protected override IEnumerable<ColorEntry> Convert(IEnumerable<ColorDefinition> value1, ColorTheme value2, object parameter, CultureInfo culture)
+        protected override IEnumerable<ColorEntry> Convert(IEnumerable<ColorDefinition> definitions, ColorTheme theme, object parameter, CultureInfo culture)
         {
             var list = new List<ColorEntry>();
-            foreach (ColorDefinition definition in value1)
+            foreach (ColorDefinition definition in definitions)
             {
-                list.Add(value2.FindEntry(definition));
+                list.Add(theme.FindEntry(definition));
             }
 			
 			SortHelper.Sort(list, "ColorDefinition.Name", ListSortDirection.Ascending);

@@ -27,8 +27,8 @@ namespace VsColorManager
                 }
                 // System colours are matched on their system colour name, other colours on the
                 // text built from their red, green and blue channels.
-                string hexValue = entry.IsSystemColor ? entry.SystemColor.ToString() : ColorTextConverter.Convert(entry.Color.R, entry.Color.G, entry.Color.B);
-                return entry.ColorDefinition.Name.IndexOf(value, StringComparison.InvariantCultureIgnoreCase) >= 0 || hexValue.IndexOf(value, StringComparison.InvariantCultureIgnoreCase) >= 0;
+                string colorText = entry.IsSystemColor ? entry.SystemColor.ToString() : ColorTextConverter.Convert(entry.Color.R, entry.Color.G, entry.Color.B);
+                return entry.ColorDefinition.Name.IndexOf(value, StringComparison.InvariantCultureIgnoreCase) >= 0 || colorText.IndexOf(value, StringComparison.InvariantCultureIgnoreCase) >= 0;
             };
         }
     }
