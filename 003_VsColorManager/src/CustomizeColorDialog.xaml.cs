@@ -287,7 +287,7 @@ namespace VsColorManager
             {
                 ColorTheme theme = SelectedTheme;
                 this.ThemeCache.ColorManager.ColorThemes.Remove(theme);
-                this.ThemeCache.Themes.Remove(SelectedTheme);
+                this.ThemeCache.Themes.Remove(theme);
             }
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 using System.Windows;
-using d = System.Diagnostics;
 using System.Windows.Input;
 
 namespace VsColorManager
